@@ -420,6 +420,7 @@ namespace dragonflame
         {
             for (int a = 0; a < player.stageenemy; a++)
             {
+                enemy[a].mhp = enemy[a].hp;
             }
         }
     }

@@ -153,6 +153,21 @@ namespace dragonflame.Tests
 			Frames(52 - Frame);
 		}
 
+		/// <summary>
+		/// Holds Right until the next stage is set up, then waits for it to take input.
+		/// </summary>
+		public void WalkToNextStage()
+		{
+			int stage = Player.stage;
+			Press(Microsoft.Xna.Framework.Input.Keys.Right);
+			for (int i = 0; i < 400 && Player.stage == stage; i++)
+			{
+				Frames(1);
+			}
+			Release(Microsoft.Xna.Framework.Input.Keys.Right);
+			Frames(52 - Frame);
+		}
+
 		public void Dispose()
 		{
 			Keys.Clear();
