@@ -39,6 +39,20 @@ namespace dragonflame.Tests
 			Frames(1);
 		}
 
+		/// <summary>
+		/// A save with a new game's stats, at the given progress and gold.
+		/// </summary>
+		public static GameData NewSave(int highstage, int gold)
+		{
+			GameData data = new GameData();
+			data.highstagemax = highstage;
+			data.goldmax = gold;
+			data.mhpmax = 50;
+			data.apmax = 6;
+			data.dpmax = 6;
+			return data;
+		}
+
 		static List<Keys> Keys
 		{
 			get { return (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }

@@ -8,13 +8,7 @@ namespace dragonflame.Tests
 	{
 		static GameDriver Start(int highstage)
 		{
-			GameData save = new GameData();
-			save.highstagemax = highstage;
-			save.goldmax = 5000;
-			save.mhpmax = 50;
-			save.apmax = 6;
-			save.dpmax = 6;
-			GameDriver game = new GameDriver(save);
+			GameDriver game = new GameDriver(GameDriver.NewSave(highstage, 5000));
 			game.PlayStage();
 			game.Tap(Keys.Up, 20);
 			return game;

@@ -128,11 +128,7 @@ namespace dragonflame.Tests
 		[Fact]
 		public void ChargedShotFliesOffTheScreen()
 		{
-			GameData save = new GameData();
-			save.highstagemax = 1;
-			save.mhpmax = 50;
-			save.apmax = 6;
-			save.dpmax = 6;
+			GameData save = GameDriver.NewSave(1, 0);
 			save.skill8max = 1;
 			using (GameDriver game = new GameDriver(save))
 			{
