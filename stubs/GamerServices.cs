@@ -24,7 +24,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 
 	public class SignedInGamer : Gamer
 	{
-		public PlayerIndex PlayerIndex;
 	}
 
 	public class SignedInGamerCollection
@@ -48,9 +47,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 		{
 			if (gamers.ContainsKey(index) == false)
 			{
-				SignedInGamer gamer = new SignedInGamer();
-				gamer.PlayerIndex = index;
-				gamers[index] = gamer;
+				gamers[index] = new SignedInGamer();
 			}
 		}
 	}
