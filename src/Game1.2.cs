@@ -763,12 +763,17 @@ namespace dragonflame
                 XmlSerializer serializer9 = new XmlSerializer(typeof(GameData));
                 // Only gameData is replaced; player fields such as highstage and gold stay
                 // unchanged here and must be copied from gameData elsewhere. nosavef is not set on
-                // this branch. A malformed file throws and leaves the stream and container open.
-                this.gameData = (GameData)serializer9.Deserialize(stream);
-
-
-                stream.Close();
-                container.Dispose();
+                // this branch. A malformed file still throws, but the stream and container are
+                // closed first.
+                try
+                {
+                    this.gameData = (GameData)serializer9.Deserialize(stream);
+                }
+                finally
+                {
+                    stream.Close();
+                    container.Dispose();
+                }
             }
         }
     }

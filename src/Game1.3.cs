@@ -236,9 +236,9 @@ namespace dragonflame
                     // Each pressed pad overwrites the index in turn, so when several pads press in
                     // the same frame, the highest-numbered one becomes the active controller.
                     player.index = i;
-                    // This runs on every frame that a pressed pad has no signed-in gamer, not only
-                    // on the first press.
-                    if (Gamer.SignedInGamers[padIndices[i - 1]] == null)
+                    // This runs on every frame that a pressed pad has no signed-in gamer, so the
+                    // pane is asked for only while the guide is not already showing it.
+                    if (Gamer.SignedInGamers[padIndices[i - 1]] == null && Guide.IsVisible == false)
                     {
                         // Asks for a single sign-in pane, and local profiles are allowed because
                         // online-only is false.
