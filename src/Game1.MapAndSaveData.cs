@@ -698,8 +698,8 @@ namespace dragonflame
             }
             // Only gameData is written; player fields reach the file only if they were copied into
             // gameData before this call.
-            XmlSerializer serializer9 = new XmlSerializer(typeof(GameData));
-            serializer9.Serialize(stream, this.gameData);
+            XmlSerializer serializer = new XmlSerializer(typeof(GameData));
+            serializer.Serialize(stream, this.gameData);
 
             // The stream is closed before the container is disposed so the data is flushed while
             // the container is still open. An exception in Serialize skips both and leaves them
@@ -760,14 +760,14 @@ namespace dragonflame
                 // confirmed the file is there.
                 FileStream stream = File.Open(filename, FileMode.OpenOrCreate, FileAccess.Read);
 
-                XmlSerializer serializer9 = new XmlSerializer(typeof(GameData));
+                XmlSerializer serializer = new XmlSerializer(typeof(GameData));
                 // Only gameData is replaced; player fields such as highstage and gold stay
                 // unchanged here and must be copied from gameData elsewhere. nosavef is not set on
                 // this branch. A malformed file still throws, but the stream and container are
                 // closed first.
                 try
                 {
-                    this.gameData = (GameData)serializer9.Deserialize(stream);
+                    this.gameData = (GameData)serializer.Deserialize(stream);
                 }
                 finally
                 {
