@@ -35,7 +35,7 @@ namespace dragonflame.Tests
 			Game = new Game1();
 			Game.IsFixedTimeStep = false;
 			Game.Exiting += (sender, args) => Exited = true;
-			Keys.Clear();
+			PressedKeys.Clear();
 			Frames(1);
 		}
 
@@ -53,7 +53,7 @@ namespace dragonflame.Tests
 			return data;
 		}
 
-		static List<Keys> Keys
+		static List<Keys> PressedKeys
 		{
 			get { return (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
 		}
@@ -120,15 +120,15 @@ namespace dragonflame.Tests
 
 		public void Press(Keys key)
 		{
-			if (Keys.Contains(key) == false)
+			if (PressedKeys.Contains(key) == false)
 			{
-				Keys.Add(key);
+				PressedKeys.Add(key);
 			}
 		}
 
 		public void Release(Keys key)
 		{
-			Keys.Remove(key);
+			PressedKeys.Remove(key);
 		}
 
 		/// <summary>
@@ -148,8 +148,8 @@ namespace dragonflame.Tests
 		public void LoadAndStart()
 		{
 			Frames(55);
-			Tap(Microsoft.Xna.Framework.Input.Keys.Z);
-			Tap(Microsoft.Xna.Framework.Input.Keys.Z);
+			Tap(Keys.Z);
+			Tap(Keys.Z);
 			Frames(55);
 		}
 
@@ -160,9 +160,9 @@ namespace dragonflame.Tests
 		{
 			LoadAndStart();
 			Frames(55);
-			Tap(Microsoft.Xna.Framework.Input.Keys.Z);
+			Tap(Keys.Z);
 			Frames(110);
-			Tap(Microsoft.Xna.Framework.Input.Keys.Z);
+			Tap(Keys.Z);
 			Frames(55);
 			Frames(52 - Frame);
 		}
@@ -173,18 +173,18 @@ namespace dragonflame.Tests
 		public void WalkToNextStage()
 		{
 			int stage = Player.stage;
-			Press(Microsoft.Xna.Framework.Input.Keys.Right);
+			Press(Keys.Right);
 			for (int i = 0; i < 400 && Player.stage == stage; i++)
 			{
 				Frames(1);
 			}
-			Release(Microsoft.Xna.Framework.Input.Keys.Right);
+			Release(Keys.Right);
 			Frames(52 - Frame);
 		}
 
 		public void Dispose()
 		{
-			Keys.Clear();
+			PressedKeys.Clear();
 			Game.Dispose();
 			// Dispose shuts OpenAL down but leaves SoundEffect marked as initialized, so the next
 			// game in this process could not start its audio.
